@@ -89,7 +89,7 @@ public class InvestmentMarker : Clickable
         var ray = m_Camera.transform.position - transform.position;
         // The canvas only changes when the ray hits something; with no hit it keeps its last
         // state.
-        if (Physics.Raycast(transform.position, -ray, out hit))
+        if (Physics.Raycast(transform.position, ray, out hit))
         {
             Debug.DrawLine(transform.position, hit.point, Color.blue);
 

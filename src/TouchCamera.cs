@@ -171,6 +171,13 @@ public class TouchCamera: AppObject, ITouchCamera {
     public virtual void HandleOnTapped(float x, float y)
     {
         //handle world space taps
+        RaycastHit hit;
+        if (Physics.Raycast(Camera.ScreenPointToRay(new Vector3(x, y, 0)), out hit, Mathf.Infinity, clickableLayer))
+        {
+            Clickable clickable = hit.collider.GetComponent<Clickable>();
+            if (clickable != null)
+                clickable.Click();
+        }
     }
 
     public virtual void HandleOnDoubleTapped(Vector2 poz)

@@ -1,0 +1,6 @@
+public enum TouchCameraMode
+{
+    Off,
+    Look,
+    Roam
+}
