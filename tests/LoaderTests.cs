@@ -24,6 +24,7 @@ public class LoaderTests : IDisposable
     [Fact]
     public void ChoosingAnInvestmentDownloadsItsBundleAndOpensItsScene()
     {
+        host.ProgressBar.fillAmount = 0.5f;
         string output = Investment.Capture(() => host.Level(3));
 
         Assert.Equal("neptun", SceneManager.GetActiveScene().name);
@@ -32,6 +33,7 @@ public class LoaderTests : IDisposable
         Assert.False(host.MainMenu.interactable);
         Assert.Equal(1f, host.DownloadGroup.alpha);
         Assert.True(host.DownloadGroup.interactable);
+        Assert.Equal(0f, host.ProgressBar.fillAmount);
         host.DownloadGroup.GetComponentInChildren<ProgressController>().UpdateDownloadProgress(42);
         Assert.Equal(0.42f, host.ProgressBar.fillAmount, 3);
     }

@@ -14,7 +14,7 @@ namespace TouchScript.Gestures
 {
     public abstract class Gesture : MonoBehaviour
     {
-        public enum GestureState { Idle, Possible, Began, Changed, Ended }
+        public enum GestureState { Idle, Began, Changed, Ended }
 
         public GestureState State { get; protected set; }
         public Vector2 ScreenPosition { get; protected set; }
