@@ -15,6 +15,5 @@ namespace UnityEngine.UI
     public class Image : Behaviour
     {
         public float fillAmount { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 }
