@@ -220,7 +220,8 @@ public class Host : IDisposable
 
     void Show()
     {
-        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name + ", progress: " + ProgressBar.fillAmount.ToString("F2"));
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name + ", " + Screen.orientation + ", menu " + (MainMenu.interactable ? "shown" : "hidden")
+            + ", progress: " + ProgressBar.fillAmount.ToString("F2"));
         if (TouchCamera == null)
             return;
         Transform camera = TouchCamera.transform;

@@ -114,6 +114,11 @@ public class Loader : MonoBehaviour
         if (request.isNetworkError || request.isHttpError)
         {
             Debug.Log("Error: Downloading");
+            Screen.orientation = ScreenOrientation.Portrait;
+            MainMenuGroup.alpha = 1f;
+            MainMenuGroup.interactable = true;
+            DownloadGroup.alpha = 0f;
+            DownloadGroup.interactable = false;
         }
         else
         {
@@ -132,6 +137,7 @@ public class Loader : MonoBehaviour
                 Debug.Log("Bundle error on scene load");
             }
         }
+        request.Dispose();
         yield return null;
     }
 

@@ -48,10 +48,9 @@ public class PinchToZoom : MonoBehaviour
         {
             var touch = Input.GetTouch(0);
 
-            Vector2 touchDeltaPosition = touch.position - touch.deltaPosition;
-            // This sets an absolute rotation around world up, replacing any earlier rotation
-            // instead of adding to it.
-            transformToRotate.rotation = Quaternion.AngleAxis(-touchDeltaPosition.magnitude * ZoomSpeed, Vector3.up);
+            Vector2 touchDeltaPosition = touch.deltaPosition;
+            // Each frame's horizontal movement turns the model further around world up.
+            transformToRotate.rotation = Quaternion.AngleAxis(-touchDeltaPosition.x * ZoomSpeed, Vector3.up) * transformToRotate.rotation;
         }
     }
 }

@@ -74,6 +74,7 @@ public class Roam : MonoBehaviour {
 	public void OnTouchStart(float x, float y) {
 		lastTouchDistance = new Vector2(0f, 0f);
 		rotation = new Vector2(0f, 0f);
+		lastMoveRotation = rotation;
 		lastTouch = new Vector2(x, y);
 	}
 	
@@ -467,8 +468,8 @@ public class Roam : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each frame applies deltaTime/animationTime of the difference between toDegree and the
-	/// starting euler angles, so over animationTime the whole difference is applied, pitch first
+	/// Each frame applies deltaTime/animationTime of the shortest difference between toDegree and
+	/// the starting euler angles, so over animationTime the whole difference is applied, pitch first
 	/// and then yaw.
 	/// </summary>
 	public IEnumerator RotateAnimationRoutine(Vector3 toDegree, float minDegrees, float animationTime) {
@@ -485,7 +486,7 @@ public class Roam : MonoBehaviour {
 			float factor = Time.deltaTime / animationTime;
 			totalFactor+=factor;
 			
-			Vector3 currentDegree = (finalAngle-startAngle)*factor;
+			Vector3 currentDegree = new Vector3(Mathf.DeltaAngle(startAngle.x, finalAngle.x), Mathf.DeltaAngle(startAngle.y, finalAngle.y), Mathf.DeltaAngle(startAngle.z, finalAngle.z))*factor;
 			
 			transform.RotateAround(rotationCenter, transform.right, currentDegree.x);
 			transform.RotateAround(rotationCenter, Vector3.up, currentDegree.y);
@@ -521,6 +522,7 @@ public class Roam : MonoBehaviour {
 			transform.position = Vector3.Lerp(startPosition, endPosition, factor);
 			yield return null;
 		}
+		transform.position = endPosition;
 
 	}
 }

@@ -57,7 +57,8 @@ public class TouchCamera: AppObject, ITouchCamera {
 
         if(look == null)
             Debug.Log(this + "look is NULL");
-        look.enabled = false;
+        else
+            look.enabled = false;
     }
 
     /// <summary>
@@ -111,7 +112,9 @@ public class TouchCamera: AppObject, ITouchCamera {
     public void SwitchMode(TouchCameraMode newMode)
     {
         //turn of functionality
-        roam.enabled = look.enabled = false;
+        roam.enabled = false;
+        if (look != null)
+            look.enabled = false;
         Camera.stereoTargetEye = StereoTargetEyeMask.None;
         switch (newMode)
         {
@@ -147,7 +150,7 @@ public class TouchCamera: AppObject, ITouchCamera {
         if (!isON)
             return;
         // Taps are ignored in Look mode, and only a finished tap is handled.
-        if (look.enabled)
+        if (look != null && look.enabled)
             return;
         if (tapGesture.State == TouchScript.Gestures.Gesture.GestureState.Ended)
         {
@@ -160,7 +163,7 @@ public class TouchCamera: AppObject, ITouchCamera {
     {
         if (!isON)
             return;
-        if (look.enabled)
+        if (look != null && look.enabled)
             return;
         if (doubleTapGesture.State == TouchScript.Gestures.Gesture.GestureState.Ended)
         {
@@ -206,11 +209,13 @@ public class TouchCamera: AppObject, ITouchCamera {
         {
             //Apply only XZ movement
             roam.OnTouchStart(x, y);
-            look.OnTouchStart(x, y);
+            if (look != null)
+                look.OnTouchStart(x, y);
         }
         else
         {
-            look.OnTouchStart(x, y);
+            if (look != null)
+                look.OnTouchStart(x, y);
         }
     }
 
@@ -225,11 +230,13 @@ public class TouchCamera: AppObject, ITouchCamera {
         {
             //Apply only XZ movement
             roam.OnTouchMove(x, y);
-            look.OnTouchMove(x, y);
+            if (look != null)
+                look.OnTouchMove(x, y);
         }
         else
         {
-            look.OnTouchMove(x, y);
+            if (look != null)
+                look.OnTouchMove(x, y);
         }
     }
 
@@ -261,7 +268,7 @@ public class TouchCamera: AppObject, ITouchCamera {
 
     public void ResetRoamRotationCenter() {
 		roam.rotationCenterTransform = roam.startRotationCenterTransform;
-		transform.rotation.SetLookRotation (roam.rotationCenterTransform.position);
+		transform.LookAt(roam.rotationCenterTransform);
 	}
 
     public void RestoreRotationCenter() {
@@ -277,7 +284,7 @@ public class TouchCamera: AppObject, ITouchCamera {
         prevRotationCenter = roam.rotationCenterTransform;
 		roam.rotationCenterTransform = transform;
 
-        this.transform.rotation.SetLookRotation (roam.rotationCenterTransform.position);
+        this.transform.LookAt(roam.rotationCenterTransform);
 	}
 
     #endregion

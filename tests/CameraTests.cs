@@ -1,3 +1,5 @@
+using TouchScript.Gestures;
+using TouchScript.Gestures.TransformGestures;
 using UnityEngine;
 using Xunit;
 
@@ -99,13 +101,45 @@ public class CameraTests : Investment
     }
 
     [Fact]
-    public void TheRotationCenterCanBeSetAndRestored()
+    public void TheCameraTurnsToARotationCenterThatIsSetRestoredOrReset()
     {
+        host.Drag(new Vector2(900, 500), new Vector2(600, 500));
         Transform start = host.TouchCamera.GetRotationCenter(), marker = host.Markers[0].transform;
         host.TouchCamera.SetRoamRotationCenter(marker);
         Assert.Same(marker, host.TouchCamera.GetRotationCenter());
+        Assert.True(Vector3.Distance(Camera.forward, (marker.position - Camera.position).normalized) < 0.01f);
         host.TouchCamera.RestoreRotationCenter();
         Assert.Same(start, host.TouchCamera.GetRotationCenter());
+        AssertFacesCenter();
+
+        host.TouchCamera.SetRoamRotationCenter(marker);
+        host.TouchCamera.ResetRoamRotationCenter();
+        AssertFacesCenter();
+    }
+
+    [Fact]
+    public void ACameraWithoutLookRoams()
+    {
+        var camera = new GameObject("Roam only");
+        camera.transform.position = new Vector3(0, 8, -25);
+        var roam = camera.AddComponent<Roam>();
+        roam.rotationCenterTransform = host.TouchCamera.GetRotationCenter();
+        roam.yCurve = Roam.yCurve;
+        var touchCamera = camera.AddComponent<TouchCamera>();
+        foreach (string gesture in new[] { "tapGesture", "doubleTapGesture" })
+            Player.SetField(touchCamera, gesture, camera.GetComponent<TapGesture>());
+        foreach (string gesture in new[] { "transformGesture", "scaleGesture" })
+            Player.SetField(touchCamera, gesture, camera.GetComponent<ScreenTransformGesture>());
+        string output = Investment.Capture(() =>
+        {
+            host.Frame();
+            touchCamera.EnableCamera(true, TouchCameraMode.Roam);
+            host.Drag(new Vector2(900, 500), new Vector2(600, 500));
+            host.Tap(new Vector2(960, 1000));
+        });
+
+        Assert.DoesNotContain("Exception", output);
+        Assert.True(camera.transform.position.x > 1f);
     }
 
     [Fact]

@@ -39,10 +39,13 @@ public class LoaderTests : IDisposable
     }
 
     [Fact]
-    public void AMissingBundleLogsTheErrorAndALevelOutsideTheMenuThrows()
+    public void AMissingBundleBringsTheMenuBackAndALevelOutsideTheMenuThrows()
     {
         Assert.Contains("Error: Downloading", Investment.Capture(() => host.Level(0)));
         Assert.Equal("Loader", SceneManager.GetActiveScene().name);
+        Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+        Assert.True(host.MainMenu.alpha == 1f && host.MainMenu.interactable);
+        Assert.False(host.DownloadGroup.alpha == 1f || host.DownloadGroup.interactable);
         Assert.Throws<ArgumentOutOfRangeException>(() => host.Loader.LoadLevelUI(9));
     }
 

@@ -48,7 +48,7 @@ public class SceneObjectTests : Investment
     }
 
     [Fact]
-    public void TwoFingersScaleTheModelWithinItsLimitsAndOneTurnsIt()
+    public void TwoFingersScaleTheModelWithinItsLimitsAndOneTurnsItByItsMovement()
     {
         host.Pinch(600, 200);
         Assert.Equal(0.6f, host.Model.localScale.x, 3);
@@ -60,7 +60,9 @@ public class SceneObjectTests : Investment
         Assert.Equal(Vector3.one * 0.5f, host.Model.localScale);
 
         host.Drag(new Vector2(900, 500), new Vector2(600, 500));
-        Assert.NotEqual(0f, host.Model.eulerAngles.y);
+        Assert.Equal(30f, host.Model.eulerAngles.y, 3);
+        host.Drag(new Vector2(1200, 900), new Vector2(1400, 900));
+        Assert.Equal(10f, host.Model.eulerAngles.y, 3);
     }
 
     [Fact]

@@ -120,8 +120,6 @@ namespace UnityEngine
                 r.x, r.y, r.z, 0, u.x, u.y, u.z, 0, f.x, f.y, f.z, 0, 0, 0, 0, 1)));
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-
         public static Quaternion Inverse(Quaternion q) => From(N.Quaternion.Inverse(q.Numeric));
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => From(N.Quaternion.Slerp(a.Numeric, b.Numeric, Mathf.Clamp01(t)));
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => From(N.Quaternion.Lerp(a.Numeric, b.Numeric, Mathf.Clamp01(t)));
@@ -153,6 +151,12 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = ((target - current) % 360f + 360f) % 360f;
+            return delta > 180f ? delta - 360f : delta;
+        }
     }
 
     public struct Color

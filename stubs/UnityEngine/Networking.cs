@@ -28,7 +28,7 @@ namespace UnityEngine.Networking
         internal UnityWebRequestAsyncOperation(UnityWebRequest request) : base(() => request.isDone) { }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         long received, length;
@@ -43,6 +43,8 @@ namespace UnityEngine.Networking
         public bool isHttpError { get; private set; }
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref received);
         public float downloadProgress => done ? 1f : length > 0 ? (float)Interlocked.Read(ref received) / length : 0f;
+
+        public void Dispose() { data = null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
