@@ -130,7 +130,7 @@ public class CameraTests : Investment
             Player.SetField(touchCamera, gesture, camera.GetComponent<TapGesture>());
         foreach (string gesture in new[] { "transformGesture", "scaleGesture" })
             Player.SetField(touchCamera, gesture, camera.GetComponent<ScreenTransformGesture>());
-        string output = Investment.Capture(() =>
+        string output = Capture(() =>
         {
             host.Frame();
             touchCamera.EnableCamera(true, TouchCameraMode.Roam);
