@@ -317,7 +317,7 @@ public class Roam : MonoBehaviour {
 		testFrom = outPoint;
 		while (testFrom != testTo) {	
 			RaycastHit hit;
-			if (Physics.Linecast (testFrom, testTo, out hit, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+			if (Physics.Linecast (testFrom, testTo, out hit, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 				counter++;
 				testFrom = hit.point + rayDirection / 100f;
 			} else {
@@ -327,7 +327,7 @@ public class Roam : MonoBehaviour {
 
 		while (testFrom != outPoint) {
 			RaycastHit hit;
-			if (Physics.Linecast (testFrom, outPoint, out hit, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+			if (Physics.Linecast (testFrom, outPoint, out hit, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 				counter++;
 				testFrom = hit.point + -rayDirection / 100f;
 			} else {
@@ -349,7 +349,7 @@ public class Roam : MonoBehaviour {
 	/// </summary>
 	public void isIntersectingSomethingUp(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, transform.up, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, transform.up, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveUp = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.down * (1 / rayDistance - 1f / distance));
@@ -363,7 +363,7 @@ public class Roam : MonoBehaviour {
 	
 	public void isIntersectingSomethingDown(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, -transform.up, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, -transform.up, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveDown = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.up * (1 / rayDistance - 1f / distance));
@@ -376,7 +376,7 @@ public class Roam : MonoBehaviour {
 
 	public void isIntersectingSomethingLeft(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, -transform.right, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, -transform.right, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveLeft = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.right * (1 / rayDistance - 1f / distance));
@@ -389,7 +389,7 @@ public class Roam : MonoBehaviour {
 
 	public void isIntersectingSomethingRight(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, transform.right, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, transform.right, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveRight = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.left * (1 / rayDistance - 1f / distance));
@@ -402,7 +402,7 @@ public class Roam : MonoBehaviour {
 
 	public void isIntersectingSomethingFront(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, transform.forward, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, transform.forward, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveFront = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.back * (1 / rayDistance - 1f / distance));
@@ -415,7 +415,7 @@ public class Roam : MonoBehaviour {
 
 	public void isIntersectingSomethingBack(float distance) {
 		RaycastHit hit;
-		if (Physics.Raycast (transform.position, -transform.forward, out hit, distance, (int)rayCastLayer, QueryTriggerInteraction.Ignore)) {
+		if (Physics.Raycast (transform.position, -transform.forward, out hit, distance, rayCastLayer, QueryTriggerInteraction.Ignore)) {
 			allowMoveBack = false;
 			float rayDistance = Vector3.Distance(transform.position, hit.point);
 			transform.Translate(Vector3.forward * (1 / rayDistance - 1f / distance));
