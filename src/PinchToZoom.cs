@@ -48,9 +48,8 @@ public class PinchToZoom : MonoBehaviour
         {
             var touch = Input.GetTouch(0);
 
-            Vector2 touchDeltaPosition = touch.deltaPosition;
             // Each frame's horizontal movement turns the model further around world up.
-            transformToRotate.rotation = Quaternion.AngleAxis(-touchDeltaPosition.x * ZoomSpeed, Vector3.up) * transformToRotate.rotation;
+            transformToRotate.rotation = Quaternion.AngleAxis(-touch.deltaPosition.x * ZoomSpeed, Vector3.up) * transformToRotate.rotation;
         }
     }
 }

@@ -226,8 +226,7 @@ public class Roam : MonoBehaviour {
 		// Smoothen the touch input
 		float delta = Time.time - lastMoveTime;
 		if (delta < 1f) {
-			Interpolator i = new DecelerateInterpolator();
-			delta = i.Interpolate(delta);
+			delta = new DecelerateInterpolator().Interpolate(delta);
 		} else {
 			delta = 1f;
 		}
@@ -247,8 +246,7 @@ public class Roam : MonoBehaviour {
 		// Smoothed touch input for scaling
 		delta = Time.time - lastScaleTime;
 		if (delta < 1) {
-			Interpolator i = new DecelerateInterpolator();
-			delta = i.Interpolate(delta);
+			delta = new DecelerateInterpolator().Interpolate(delta);
 		} else {
 			delta = 1f;
 		}
@@ -275,8 +273,6 @@ public class Roam : MonoBehaviour {
 		float newY = yCurve.Evaluate(distanceToCenter);
 		// Apply the vertical change gained from the curve to the player
 		if (transform.position.y < newY || transform.position.y < minY) {
-			float yDiff = Mathf.Abs(newY - transform.position.y);
-
 			Vector3 pos = transform.position;
 			// At or below y = 0 the curve is ignored and the camera goes to minY plus half the
 			// probe length, which is 2 above minY with raySize 4.
@@ -479,14 +475,11 @@ public class Roam : MonoBehaviour {
 		
 		Vector3 startAngle = transform.eulerAngles;
 		
-		Vector3 finalAngle = toDegree;
-		float totalFactor = 0f;
 		while(Time.time - startTime < animationTime) {
 			
 			float factor = Time.deltaTime / animationTime;
-			totalFactor+=factor;
 			
-			Vector3 currentDegree = new Vector3(Mathf.DeltaAngle(startAngle.x, finalAngle.x), Mathf.DeltaAngle(startAngle.y, finalAngle.y), Mathf.DeltaAngle(startAngle.z, finalAngle.z))*factor;
+			Vector3 currentDegree = new Vector3(Mathf.DeltaAngle(startAngle.x, toDegree.x), Mathf.DeltaAngle(startAngle.y, toDegree.y), Mathf.DeltaAngle(startAngle.z, toDegree.z))*factor;
 			
 			transform.RotateAround(rotationCenter, transform.right, currentDegree.x);
 			transform.RotateAround(rotationCenter, Vector3.up, currentDegree.y);
@@ -505,12 +498,11 @@ public class Roam : MonoBehaviour {
 		Vector3 startPosition = transform.position;
 
 		float startDistance = Vector3.Distance(transform.position, rotationCenterTransform.position);
-		float endDistance = metersFromCenter;
 		
 		// The end point is found by moving along the current view direction and then restoring the
 		// start position before the first yield, so that probe position is never rendered. For
 		// example, 10 from the center with metersFromCenter 6 gives 4 forward.
-		transform.Translate(Vector3.forward * -(endDistance-startDistance), Space.Self);
+		transform.Translate(Vector3.forward * -(metersFromCenter-startDistance), Space.Self);
 		Vector3 endPosition = transform.position;
 
 		transform.position = startPosition;

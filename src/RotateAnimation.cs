@@ -18,8 +18,7 @@ public class RotateAnimation : MyAnimation {
     public override void UpdateAnimation(float factor) {
         // Each Euler component is interpolated separately, so a turn from 350 to 10 degrees sweeps
         // 340 degrees backwards rather than 20 forwards.
-        Vector3 ea = Vector3.Lerp(startAngle, toAngle, factor);
-        rectTransform.eulerAngles = ea;
+        rectTransform.eulerAngles = Vector3.Lerp(startAngle, toAngle, factor);
     }
 
     public override void FinishAnimation() {
