@@ -426,7 +426,7 @@ public class Roam : MonoBehaviour {
 	/// <summary>
 	/// This keeps facing rotationCenterTransform while it moves over one second.
 	/// </summary>
-	public IEnumerator MoveToPostitionRoutine(Vector3 target) {
+	public IEnumerator MoveToPositionRoutine(Vector3 target) {
 		
 		float startTime = Time.time;
 		

@@ -303,7 +303,7 @@ public class TouchCamera: AppObject, ITouchCamera {
     }
 
     public void MoveToPosition(Vector3 target) {
-        StartCoroutine(roam.MoveToPostitionRoutine(target));
+        StartCoroutine(roam.MoveToPositionRoutine(target));
     }
 
     #endregion
