@@ -17,7 +17,7 @@ public class Loader : MonoBehaviour
 
     public const String AppVersion = "V2";
     private const String OS = "Android";
-    private const String AssetPath = "/V2/Android/";
+    private const String AssetPath = "/" + AppVersion + "/" + OS + "/";
 
     public uint AssetsVersion = 0;
 
